@@ -19,9 +19,9 @@ namespace CalbeTia.Modbus.InMemoryStorage
 
         public TPoint this[ushort registerIndex] {
             get {
-                if (_values.TryGetValue(registerIndex, out var rslt))
+                if (_values.TryGetValue(registerIndex, out var result))
                 {
-                    return rslt;
+                    return result;
                 }
 
                 // Unset addresses read as default: false or zero.
@@ -55,14 +55,14 @@ namespace CalbeTia.Modbus.InMemoryStorage
 
         public TPoint[] ReadPoints(ushort startAddress, ushort numberOfPoints)
         {
-            var rslt = new TPoint[numberOfPoints];
+            var result = new TPoint[numberOfPoints];
             for (ushort i = 0; i < numberOfPoints;i++)
             {
                 // Address wraps past 65535: start 65535, count 2 reads 65535 then 0.
-                rslt[i] = this[(ushort) (i + startAddress)];
+                result[i] = this[(ushort) (i + startAddress)];
             }
             
-            return rslt;
+            return result;
         }
 
         public void WritePoints(ushort startAddress, TPoint[] points)
